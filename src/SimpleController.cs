@@ -51,6 +51,7 @@ public class SimpleController : MonoBehaviour, System.IComparable<SimpleControll
 		// Only cars with a player number above zero are added to playerCars.
 		if (myPlayer.playerNr > 0)
 			GameMaster.singleton.playerCars.Add(this);
+		GameMaster.singleton.carList.Add(this);
 		if (activeWayPoint == null && WayPointMaster.singleton != null)
 			activeWayPoint = WayPointMaster.singleton.waypointList[0].transform;
 		rigid.centerOfMass = centerOfMass.localPosition;

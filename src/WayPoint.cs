@@ -98,6 +98,9 @@ public class WayPoint : MonoBehaviour
             }
                 other.GetComponent<SimpleController>().score = other.GetComponent<SimpleController>().collectedLaps * 100 + this.number;
                 other.GetComponent<SimpleController>().activeWayPoint = nextWaypoint.transform;
+                // A finished player has no PlayerUI any more.
+                if (other.GetComponent<PlayerUI>() != null)
+                    other.GetComponent<PlayerUI>().ChangeMarker(nextWaypoint);
             
         }
     }
