@@ -126,9 +126,12 @@ public class MainMenu : MonoBehaviour
 
     public void carsInputFieldChangeCheck()
     {
-        // float.Parse throws on text that is not a number. Setting the slider value sends the
-        // change back through onValueChanged.
-        carsSlider.value = Mathf.FloorToInt(float.Parse(carsInput.text));
+        // Text that is not a number puts the slider's value back in the field. Setting the slider
+        // value sends the change back through onValueChanged.
+        if (float.TryParse(carsInput.text, out float cars))
+            carsSlider.value = Mathf.FloorToInt(cars);
+        else
+            carsSliderChangeCheck();
     }
 
     //PLayers
@@ -173,7 +176,10 @@ public class MainMenu : MonoBehaviour
 
     public void playerInputFieldChangeCheck()
     {
-        playerSlider.value = Mathf.FloorToInt(float.Parse(playerInput.text));
+        if (float.TryParse(playerInput.text, out float players))
+            playerSlider.value = Mathf.FloorToInt(players);
+        else
+            playerSliderChangeCheck();
     }
 
     public void toggleGamepadOnPlayer(int playerNr)
@@ -205,6 +211,9 @@ public class MainMenu : MonoBehaviour
 
     public void lapsInputFieldChangeCheck()
     {
-        lapsSlider.value = Mathf.FloorToInt(float.Parse(lapsInput.text));
+        if (float.TryParse(lapsInput.text, out float laps))
+            lapsSlider.value = Mathf.FloorToInt(laps);
+        else
+            lapsSliderChangeCheck();
     }
 }

@@ -81,7 +81,8 @@ public class PlayerUI : MonoBehaviour
                 placement++;
             }
         }
-        CornerUIUpdate();
+        if(cornerUI != null)
+            CornerUIUpdate();
     }
 
     public void CornerUIUpdate()

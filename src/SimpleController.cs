@@ -87,8 +87,8 @@ public class SimpleController : MonoBehaviour, System.IComparable<SimpleControll
 			rigid.velocity = Quaternion.AngleAxis(angle * forwardCorrecting, Vector3.up * -currentAngle) * rigid.velocity;
 		}
 
-		// Throttle gives no force once speed is above topSpeed.
-		rigid.AddForce(transform.forward * acceleration * verticalInput * (rigid.velocity.magnitude > topSpeed ? 0 : 1));
+		// Above topSpeed, only force against the car's motion (braking) is applied.
+		rigid.AddForce(transform.forward * acceleration * verticalInput * (rigid.velocity.magnitude > topSpeed && Vector3.Dot(rigid.velocity, transform.forward) * verticalInput > 0 ? 0 : 1));
 	}
 
 	protected virtual void ReadControls()

@@ -19,11 +19,11 @@ public class WayPointMaster : MonoBehaviour
         }
     }
     /// <summary>
-    /// Numbers follow hierarchy order from 0. Running this again adds the waypoints to the list a
-    /// second time, and the numbers then no longer match the list positions.
+    /// Numbers follow hierarchy order from 0 and match the list positions.
     /// </summary>
     void OnEnable()
     {
+        waypointList.Clear();
         int count = 0;
         foreach (WayPoint thisWayPoint in transform.GetComponentsInChildren<WayPoint>())
         {
