@@ -13,7 +13,7 @@ public class PlayerSpawner : MonoBehaviour
         // the default 3, player 3 (i = 2) spawns 6 units to the side.
         for (int i = 0; i < GameMaster.singleton.amountOfPlayers; i++)
         {
-            GameObject currentPlayerSetup = Instantiate(playerSetupPrefab, this.transform.position + (this.transform.right * i * horizontalSpace), Quaternion.identity) as GameObject;
+            GameObject currentPlayerSetup = Instantiate(playerSetupPrefab, this.transform.position + (this.transform.right * i * horizontalSpace), Quaternion.identity);
 
             PlayerSetup cPS = currentPlayerSetup.GetComponent<PlayerSetup>();
 
