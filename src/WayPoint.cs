@@ -38,12 +38,12 @@ public class WayPoint : MonoBehaviour
                 if (finishLine)
                 {
                     //certain amount of waypoints to count for a lap(so that the player cant cut corners)
-                    float collectedHalf = other.GetComponent<AI_Car>().collectedWayPoints;
+                    float collectedWayPoints = other.GetComponent<AI_Car>().collectedWayPoints;
 
                     // Needed waypoints = count × percent: with 20 waypoints and 0.5, at least 10
                     // must be passed in order before the finish line counts the lap.
-                    float treshHold = WayPointMaster.singleton.waypointList.Count * GameMaster.singleton.neccessaryWayPointPercent;
-                    if (collectedHalf >= treshHold)
+                    float threshold = WayPointMaster.singleton.waypointList.Count * GameMaster.singleton.neccessaryWayPointPercent;
+                    if (collectedWayPoints >= threshold)
                     {
                         other.GetComponent<AI_Car>().collectedLaps++;
 
@@ -79,10 +79,10 @@ public class WayPoint : MonoBehaviour
                 if (finishLine)
                 {
                     //certain amount of waypoints to count for a lap(so that the player cant cut corners)
-                    float collectedHalf = other.GetComponent<SimpleController>().collectedWayPoints;
+                    float collectedWayPoints = other.GetComponent<SimpleController>().collectedWayPoints;
 
-                    float treshHold = WayPointMaster.singleton.waypointList.Count * GameMaster.singleton.neccessaryWayPointPercent;
-                    if (collectedHalf >= treshHold)
+                    float threshold = WayPointMaster.singleton.waypointList.Count * GameMaster.singleton.neccessaryWayPointPercent;
+                    if (collectedWayPoints >= threshold)
                     {
                         other.GetComponent<SimpleController>().collectedLaps++;
                         if (GameMaster.singleton.raceMode)
