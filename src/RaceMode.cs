@@ -73,18 +73,18 @@ public class RaceMode : MonoBehaviour
             finishedCar.GetComponent<PlayerUI>().wayPointArrow.SetActive(false);
             GameObject clone = Instantiate(RankingsUI, finishedCar.GetComponent<PlayerUI>().playerCanvas.transform);
 
-            int allreadyReached = 0;
+            int alreadyReached = 0;
             foreach (SimpleController racer in finishedCars)
             {
-                allreadyReached++;
+                alreadyReached++;
 
                 GameObject curPlacement = Instantiate(PlacementPrefab, clone.transform);
 
-                curPlacement.GetComponent<Text>().text = allreadyReached + ". " + racer.myPlayer.playerName + " : Time: " + Mathf.Floor(racer.finishTime / 60).ToString("00") + ":" + (racer.finishTime % 60).ToString("00.00");
+                curPlacement.GetComponent<Text>().text = alreadyReached + ". " + racer.myPlayer.playerName + " : Time: " + Mathf.Floor(racer.finishTime / 60).ToString("00") + ":" + (racer.finishTime % 60).ToString("00.00");
 
                 // The board built for a finishing player stops at 10 rows. The 10th row is
                 // overwritten with this car's own place and time.
-                if (allreadyReached >= 10)
+                if (alreadyReached >= 10)
                 {
                     curPlacement.GetComponent<Text>().text = finishedCars.Count + ". " + finishedCar.myPlayer.playerName + " : Time: " + Mathf.Floor(timeSinceStart / 60).ToString("00") + ":" + (timeSinceStart % 60).ToString("00.00");
                     break;
